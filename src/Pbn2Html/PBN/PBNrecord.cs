@@ -374,22 +374,23 @@ namespace Pbn2Html.PBN
                     break;
                   case "Auction":
                     // The tag's own value is discarded; every following line up to the next one
-                    // starting with [ is split on spaces and its non-blank tokens appended.
+                    // starting with [ or the blank line that closes the record is split on spaces
+                    // and its non-blank tokens appended.
                     var auctionEnd = i + 1;
-                    while ((auctionEnd < bnb.Length) && !(bnb[auctionEnd].StartsWith("[")))
+                    while ((auctionEnd < bnb.Length) && !(bnb[auctionEnd].StartsWith("[")) && !string.IsNullOrWhiteSpace(bnb[auctionEnd]))
                       auctionEnd++;
                     ix = i + 1;
                     for (; (ix < auctionEnd); ix++)
                     {
                       act.Auction.AddRange(bnb[ix].Split(' ').ToList().Where(s => !string.IsNullOrWhiteSpace(s)));
                     }
-                    // Setting i just before the next tag line lets the loop's increment land on
-                    // it.
+                    // Setting i just before the next tag or blank line lets the loop's increment
+                    // land on it.
                     i = (auctionEnd - 1);
                     break;
                   case "Play":
                     var playEnd = i + 1;
-                    while ((playEnd < bnb.Length) && !(bnb[playEnd].StartsWith("[")))
+                    while ((playEnd < bnb.Length) && !(bnb[playEnd].StartsWith("[")) && !string.IsNullOrWhiteSpace(bnb[playEnd]))
                       playEnd++;
                     ix = i + 1;
                     for (; (ix < playEnd); ix++)

@@ -2,6 +2,13 @@ using System;
 
 namespace Pbn2Html.Utils
 {
+    /*
+     * Enumerations naming suits, doubling states and the four seats in North-East-South-West order.
+     */
+    public enum eSuit { Spades, Hearts, Diamonds, Clubs, NoTrumps }
+    public enum eDouble { NotDoubled, Doubled, Redoubled }
+    public enum ePlayer { North, East, South, West }
+
     public static class enumExt
     {
         public static T Next<T>(this T src) where T : Enum
@@ -91,11 +98,8 @@ namespace Pbn2Html.Utils
                 { 
                     score = Points(suit, count) * (dbl == eDouble.NotDoubled ? 1 : 2 * (int)dbl);
 
-                    if (count > 5)      // Game or Slam
-                        score += prubeh[count]; 
-                    else 
-                        score += ((score < 100) ? 50 : prubeh[5]) + (50 * (int)dbl) + (result * ((dbl == eDouble.NotDoubled) ? Points(suit) : prubeh[4] * (int)dbl));
-                }                       // Contract + over + game or slam + extraTricks
+                    score += ((count > 5) ? prubeh[count] : (score < 100) ? 50 : prubeh[5]) + (50 * (int)dbl) + (result * ((dbl == eDouble.NotDoubled) ? Points(suit) : prubeh[4] * (int)dbl));
+                }                       // Contract + part score, game or slam + doubled bonus + extraTricks
             }
 
             return score;
