@@ -59,8 +59,8 @@ public class PbnTests
     public void NactiPBN_splits_records_on_blank_lines()
     {
         string file = Path.GetTempFileName();
-        File.WriteAllLines(file, ["% [Board \"9\"]", "[Unknown \"tag\"]", "", "[Board \"1\"]", "[Declarer \"^S\"]", "[Auction \"S\"]",
-                                  "1NT Pass", "Pass Pass", "[Play \"W\"]", "SA S2 S3 S4", "", "[Board \"2\"]", "[Auction \"E\"]", "Pass Pass Pass Pass", "[Play \"S\"]", "HA H2 H3 H4"]);
+        File.WriteAllLines(file, ["% [Board \"9\"]", "[Unknown \"tag\"]", "", "[Board \"1\"]", "[Declarer \"^S\"]", "[Play \"W\"]", "SA S2 S3 S4",
+                                  "[Auction \"S\"]", "1NT Pass", "Pass Pass", "", "[Board \"2\"]", "[Auction \"E\"]", "Pass Pass Pass Pass", "[Play \"S\"]", "HA H2 H3 H4"]);
         var read = PBNrecord.NactiPBN(file);
         Assert.Equal(2, read.Count);
         Assert.Equal((1, "S"), (read[0].Board, read[0].Declarer));
