@@ -135,21 +135,17 @@ namespace Pbn2Html.PBN
     {
       get
       {
-        {
-          // Built from this record on first access and reused afterwards.
-          if ((_deal == null))
-            _deal = new Deal(this);
-          return _deal;
-        }
+        // Built from this record on first access and reused afterwards.
+        if ((_deal == null))
+          _deal = new Deal(this);
+        return _deal;
       }
     }
     private Deal _deal;
     public string Cards(ePlayer player, eSuit suit)
     {
-      {
-        // Hands is indexed by seat, then by suit.
-        return deal.Hands[player][suit];
-      }
+      // Hands is indexed by seat, then by suit.
+      return deal.Hands[player][suit];
     }
 
     /// <summary>
@@ -172,22 +168,18 @@ namespace Pbn2Html.PBN
     /// <returns>url parameter string</returns>
     public string BboCards()
     {
+      ePlayer player = ePlayer.South;
+      // The leading digit cycles with the board number: boards 1, 2, 3, 4 give 3, 4, 1, 2, and
+      // board 5 starts over at 3.
+      string  cards = (((Board + 1) % 4) + 1).ToString();
+      // Only three hands are written, starting with South and advancing with Next; each lists
+      // spade, heart, diamond and club holdings behind their letters and ends with a comma.
+      for (var _count = 0; _count < 3; _count++)
       {
-        ePlayer player = ePlayer.South;
-        // The leading digit cycles with the board number: boards 1, 2, 3, 4 give 3, 4, 1, 2, and
-        // board 5 starts over at 3.
-        string  cards = (((Board + 1) % 4) + 1).ToString();
-        // Only three hands are written, starting with South and advancing with Next; each lists
-        // spade, heart, diamond and club holdings behind their letters and ends with a comma.
-        for (var _count = 0; _count < 3; _count++)
-        {
-          cards = cards + "S" + deal.Hands[player][eSuit.Spades] + "H" + deal.Hands[player][eSuit.Hearts] + "D" + deal.Hands[player][eSuit.Diamonds] + "C" + deal.Hands[player][eSuit.Clubs] + ",";
-          player = player.Next();
-        }
-        {
-          return cards;
-        }
+        cards = cards + "S" + deal.Hands[player][eSuit.Spades] + "H" + deal.Hands[player][eSuit.Hearts] + "D" + deal.Hands[player][eSuit.Diamonds] + "C" + deal.Hands[player][eSuit.Clubs] + ",";
+        player = player.Next();
       }
+      return cards;
     }
 
     /// <summary>
@@ -196,16 +188,14 @@ namespace Pbn2Html.PBN
     /// <returns>url parameter string</returns>
     public string BboAuction()
     {
-      {
-        // Both sides vulnerable gives "b", only North-South "n", only East-West "e", neither "o".
-        string vul = BridgeUtil.Vulnerability(Board, ePlayer.North) ?
-         (BridgeUtil.Vulnerability(Board, ePlayer.East) ? "b" : "n") : (BridgeUtil.Vulnerability(Board, ePlayer.East) ? "e" : "o");
-        var l = Auction.Select(s => s == "Pass" ? "p" : s).ToList();
-        l.Insert(0, vul);
-        // With nobody vulnerable, an auction of 1NT, Pass gives "o|mb|1NT|mb|p"; other calls such
-        // as X pass through unchanged.
-        return String.Join("|mb|", l);
-      }
+      // Both sides vulnerable gives "b", only North-South "n", only East-West "e", neither "o".
+      string vul = BridgeUtil.Vulnerability(Board, ePlayer.North) ?
+       (BridgeUtil.Vulnerability(Board, ePlayer.East) ? "b" : "n") : (BridgeUtil.Vulnerability(Board, ePlayer.East) ? "e" : "o");
+      var l = Auction.Select(s => s == "Pass" ? "p" : s).ToList();
+      l.Insert(0, vul);
+      // With nobody vulnerable, an auction of 1NT, Pass gives "o|mb|1NT|mb|p"; other calls such
+      // as X pass through unchanged.
+      return String.Join("|mb|", l);
     }
 
     /// <summary>
@@ -214,57 +204,55 @@ namespace Pbn2Html.PBN
     /// <returns>url parameter string</returns>
     public string BboPlay()
     {
+      List<string> l = new List<string>();
+      // The second contract character is the trump letter; in "2NT" it is N, which matches no
+      // card suit, so no card ever trumps.
+      char trump = Contract[1];
+      // Play holds four cards per trick in fixed seat columns, not in play order; i is the start
+      // of the current group and offset the column of its leader, so the first trick is led from
+      // column zero.
+      int i = 0, offset = 0;
+      while ((i + offset) < Play.Count)
       {
-        List<string> l = new List<string>();
-        // The second contract character is the trump letter; in "2NT" it is N, which matches no
-        // card suit, so no card ever trumps.
-        char trump = Contract[1];
-        // Play holds four cards per trick in fixed seat columns, not in play order; i is the start
-        // of the current group and offset the column of its leader, so the first trick is led from
-        // column zero.
-        int i = 0, offset = 0;
-        while ((i + offset) < Play.Count)
+        var card = Play[i + offset];
+        int win = offset;
+        l.Add(card);
+        for (var x = 1; x < 4; x++)
         {
-          var card = Play[i + offset];
-          int win = offset;
-          l.Add(card);
-          for (var x = 1; x < 4; x++)
+          // Walking columns from the leader and wrapping past the fourth gives the cards in the
+          // order they were played.
+          int player = (offset + x) % 4;
+          // A short final group ends the trick early.
+          if (((i + player) >= Play.Count))
+            break;
+          string card2 = Play[i + player];
+          l.Add(card2);
+          // A card beats the current winner by following its suit with a higher rank, or by
+          // being a trump when the winner is not; with spades trumps, H5, HK, S2, H3 leaves S2
+          // winning in column 2.
+          if (card2[0] == card[0])
           {
-            // Walking columns from the leader and wrapping past the fourth gives the cards in the
-            // order they were played.
-            int player = (offset + x) % 4;
-            // A short final group ends the trick early.
-            if (((i + player) >= Play.Count))
-              break;
-            string card2 = Play[i + player];
-            l.Add(card2);
-            // A card beats the current winner by following its suit with a higher rank, or by
-            // being a trump when the winner is not; with spades trumps, H5, HK, S2, H3 leaves S2
-            // winning in column 2.
-            if (card2[0] == card[0])
+            if ("23456789TJQKA".IndexOf(card2[1]) > "23456789TJQKA".IndexOf(card[1]))
             {
-              if ("23456789TJQKA".IndexOf(card2[1]) > "23456789TJQKA".IndexOf(card[1]))
-              {
-                card = card2;
-                win = player;
-              }
-            }
-            else
-            {
-              if (card2[0] == trump)
-              {
-                card = card2;
-                win = player;
-              }
+              card = card2;
+              win = player;
             }
           }
-          // The winner's column leads the next group, and the loop stops once that leader's card
-          // lies beyond the list.
-          offset = win;
-          i = i + 4;
+          else
+          {
+            if (card2[0] == trump)
+            {
+              card = card2;
+              win = player;
+            }
+          }
         }
-        return string.Join("|pc|", l);
+        // The winner's column leads the next group, and the loop stops once that leader's card
+        // lies beyond the list.
+        offset = win;
+        i = i + 4;
       }
+      return string.Join("|pc|", l);
     }
 
     /// <summary>
@@ -290,136 +278,134 @@ namespace Pbn2Html.PBN
     /// <returns>the deals read</returns>
     public static List<PBNrecord> NactiPBN(string url)
     {
+      List<PBNrecord> pbns = new List<PBNrecord>();
+      PBNrecord act = new PBNrecord();
+      var bnb = File.ReadAllLines(url);
+      for (var i = 0; i < bnb.Length; i++)
       {
-        List<PBNrecord> pbns = new List<PBNrecord>();
-        PBNrecord act = new PBNrecord();
-        var bnb = File.ReadAllLines(url);
-        for (var i = 0; i < bnb.Length; i++)
+        string l = bnb[i];
+        // Lines starting with % are skipped.
+        if (!l.StartsWith("%"))
         {
-          string l = bnb[i];
-          // Lines starting with % are skipped.
-          if (!l.StartsWith("%"))
+          // A blank line closes the current record, which is kept only if some recognised tag
+          // filled it.
+          if (string.IsNullOrWhiteSpace(l))
           {
-            // A blank line closes the current record, which is kept only if some recognised tag
-            // filled it.
-            if (string.IsNullOrWhiteSpace(l))
+            if (act.filled)
+              pbns.Add(act);
+            act = new PBNrecord();
+          }
+          else if (l.StartsWith("["))
+          {
+            // Tag lines without a quote are ignored.
+            var ix = l.IndexOf("\"");
+            if ((ix != -1))
             {
-              if (act.filled)
-                pbns.Add(act);
-              act = new PBNrecord();
-            }
-            else if (l.StartsWith("["))
-            {
-              // Tag lines without a quote are ignored.
-              var ix = l.IndexOf("\"");
-              if ((ix != -1))
+              // The key runs from after the opening bracket to the first quote.
+              var key = l.Substring(1, ix - 1).Trim();
+              var value = l.Substring(ix + 1);
+              // The last two characters, closing quote and bracket, are dropped; for [Board "
+              // 12"] the key is Board and the value " 12", which TryParse reads as 12.
+              value = value.Substring(0, value.Length - 2);
+              switch (key )
               {
-                // The key runs from after the opening bracket to the first quote.
-                var key = l.Substring(1, ix - 1).Trim();
-                var value = l.Substring(ix + 1);
-                // The last two characters, closing quote and bracket, are dropped; for [Board "
-                // 12"] the key is Board and the value " 12", which TryParse reads as 12.
-                value = value.Substring(0, value.Length - 2);
-                switch (key )
-                {
-                  case "Event":
-                    act.Event = value;
-                    break;
-                  case "Site":
-                    act.Site = value;
-                    break;
-                  case "Date":
-                    act.Date = value;
-                    break;
-                  case "Board":
-                    var board = 0;
-                    // An unparseable board number leaves Board at 0.
-                    int.TryParse(value, out board);
-                    act.Board = board;
-                    break;
-                  case "West":
-                    act.West = value;
-                    break;
-                  case "North":
-                    act.North = value;
-                    break;
-                  case "East":
-                    act.East = value;
-                    break;
-                  case "South":
-                    act.South = value;
-                    break;
-                  case "Dealer":
-                    act.Dealer = value;
-                    break;
-                  case "Vulnerable":
-                    act.Vulnerable = value;
-                    break;
-                  case "Deal":
-                    act.Deal = value;
-                    act.LineNr = i;
-                    break;
-                  case "Scoring":
-                    act.Scoring = value;
-                    break;
-                  case "Declarer":
-                    // A leading ^ on the declarer is stripped.
-                    act.Declarer = value.TrimStart('^');
-                    break;
-                  case "Contract":
-                    act.Contract = value;
-                    break;
-                  case "Result":
-                    act.Result = value;
-                    break;
-                  case "Auction":
-                    // The tag's own value is discarded; every following line up to the next one
-                    // starting with [ or the blank line that closes the record is split on spaces
-                    // and its non-blank tokens appended.
-                    var auctionEnd = i + 1;
-                    while ((auctionEnd < bnb.Length) && !(bnb[auctionEnd].StartsWith("[")) && !string.IsNullOrWhiteSpace(bnb[auctionEnd]))
-                      auctionEnd++;
-                    ix = i + 1;
-                    for (; (ix < auctionEnd); ix++)
-                    {
-                      act.Auction.AddRange(bnb[ix].Split(' ').ToList().Where(s => !string.IsNullOrWhiteSpace(s)));
-                    }
-                    // Setting i just before the next tag or blank line lets the loop's increment
-                    // land on it.
-                    i = (auctionEnd - 1);
-                    break;
-                  case "Play":
-                    var playEnd = i + 1;
-                    while ((playEnd < bnb.Length) && !(bnb[playEnd].StartsWith("[")) && !string.IsNullOrWhiteSpace(bnb[playEnd]))
-                      playEnd++;
-                    ix = i + 1;
-                    for (; (ix < playEnd); ix++)
-                    {
-                      act.Play.AddRange(bnb[ix].Split(' ').ToList().Where(s => !string.IsNullOrWhiteSpace(s)));
-                    }
-                    i = (playEnd - 1);
-                    break;
-                  case "BidSystemNS":
-                    act.BidSystemNS = value;
-                    break;
-                  case "BidSystemEW":
-                    act.BidSystemEW = value;
-                    break;
-                  default:
-                    // Unknown tags continue the outer loop and skip the filled flag below, so a
-                    // record made only of them is dropped.
-                    continue;
-                }
-                act.filled = true;
+                case "Event":
+                  act.Event = value;
+                  break;
+                case "Site":
+                  act.Site = value;
+                  break;
+                case "Date":
+                  act.Date = value;
+                  break;
+                case "Board":
+                  var board = 0;
+                  // An unparseable board number leaves Board at 0.
+                  int.TryParse(value, out board);
+                  act.Board = board;
+                  break;
+                case "West":
+                  act.West = value;
+                  break;
+                case "North":
+                  act.North = value;
+                  break;
+                case "East":
+                  act.East = value;
+                  break;
+                case "South":
+                  act.South = value;
+                  break;
+                case "Dealer":
+                  act.Dealer = value;
+                  break;
+                case "Vulnerable":
+                  act.Vulnerable = value;
+                  break;
+                case "Deal":
+                  act.Deal = value;
+                  act.LineNr = i;
+                  break;
+                case "Scoring":
+                  act.Scoring = value;
+                  break;
+                case "Declarer":
+                  // A leading ^ on the declarer is stripped.
+                  act.Declarer = value.TrimStart('^');
+                  break;
+                case "Contract":
+                  act.Contract = value;
+                  break;
+                case "Result":
+                  act.Result = value;
+                  break;
+                case "Auction":
+                  // The tag's own value is discarded; every following line up to the next one
+                  // starting with [ or the blank line that closes the record is split on spaces
+                  // and its non-blank tokens appended.
+                  var auctionEnd = i + 1;
+                  while ((auctionEnd < bnb.Length) && !(bnb[auctionEnd].StartsWith("[")) && !string.IsNullOrWhiteSpace(bnb[auctionEnd]))
+                    auctionEnd++;
+                  ix = i + 1;
+                  for (; (ix < auctionEnd); ix++)
+                  {
+                    act.Auction.AddRange(bnb[ix].Split(' ').ToList().Where(s => !string.IsNullOrWhiteSpace(s)));
+                  }
+                  // Setting i just before the next tag or blank line lets the loop's increment
+                  // land on it.
+                  i = (auctionEnd - 1);
+                  break;
+                case "Play":
+                  var playEnd = i + 1;
+                  while ((playEnd < bnb.Length) && !(bnb[playEnd].StartsWith("[")) && !string.IsNullOrWhiteSpace(bnb[playEnd]))
+                    playEnd++;
+                  ix = i + 1;
+                  for (; (ix < playEnd); ix++)
+                  {
+                    act.Play.AddRange(bnb[ix].Split(' ').ToList().Where(s => !string.IsNullOrWhiteSpace(s)));
+                  }
+                  i = (playEnd - 1);
+                  break;
+                case "BidSystemNS":
+                  act.BidSystemNS = value;
+                  break;
+                case "BidSystemEW":
+                  act.BidSystemEW = value;
+                  break;
+                default:
+                  // Unknown tags continue the outer loop and skip the filled flag below, so a
+                  // record made only of them is dropped.
+                  continue;
               }
+              act.filled = true;
             }
           }
         }
-        // The last record needs no trailing blank line to be kept.
-        if (act.filled)
-          pbns.Add(act);
-        return pbns;
       }
+      // The last record needs no trailing blank line to be kept.
+      if (act.filled)
+        pbns.Add(act);
+      return pbns;
     }
 
     /// <summary>
@@ -430,20 +416,18 @@ namespace Pbn2Html.PBN
     /// <returns>success</returns>
     public static bool CreatePBN(List<PBNrecord> records, string url)
     {
+      StreamWriter w = File.CreateText(url);
+      w.WriteLine(Version);
+      w.WriteLine(Format);
+      foreach (var r in records)
       {
-        StreamWriter w = File.CreateText(url);
-        w.WriteLine(Version);
-        w.WriteLine(Format);
-        foreach (var r in records)
-        {
-          // Each record's text ends in a line break and WriteLine adds another, so a blank line
-          // follows every record, which is what NactiPBN splits on.
-          w.WriteLine(r);
-        }
-        w.Close();
-        // Returns true whenever it finishes; failures surface as exceptions.
-        return true;
+        // Each record's text ends in a line break and WriteLine adds another, so a blank line
+        // follows every record, which is what NactiPBN splits on.
+        w.WriteLine(r);
       }
+      w.Close();
+      // Returns true whenever it finishes; failures surface as exceptions.
+      return true;
     }
     public override string ToString()
     {
