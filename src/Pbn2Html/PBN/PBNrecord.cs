@@ -103,10 +103,10 @@ namespace Pbn2Html.PBN
     {
       get
       {
-        if ((!_body.HasValue))
+        if (!_body.HasValue)
         {
           // A pass or missing contract scores zero.
-          if ((Contract == "Pass" || string.IsNullOrEmpty(Contract)))
+          if (Contract == "Pass" || string.IsNullOrEmpty(Contract))
             _body = 0;
           else
           {
@@ -136,7 +136,7 @@ namespace Pbn2Html.PBN
       get
       {
         // Built from this record on first access and reused afterwards.
-        if ((_deal == null))
+        if (_deal == null)
           _deal = new Deal(this);
         return _deal;
       }
@@ -171,7 +171,7 @@ namespace Pbn2Html.PBN
       ePlayer player = ePlayer.South;
       // The leading digit cycles with the board number: boards 1, 2, 3, 4 give 3, 4, 1, 2, and
       // board 5 starts over at 3.
-      string  cards = (((Board + 1) % 4) + 1).ToString();
+      string  cards = ((Board + 1) % 4 + 1).ToString();
       // Only three hands are written, starting with South and advancing with Next; each lists
       // spade, heart, diamond and club holdings behind their letters and ends with a comma.
       for (var _count = 0; _count < 3; _count++)
@@ -212,7 +212,7 @@ namespace Pbn2Html.PBN
       // of the current group and offset the column of its leader, so the first trick is led from
       // column zero.
       int i = 0, offset = 0;
-      while ((i + offset) < Play.Count)
+      while (i + offset < Play.Count)
       {
         var card = Play[i + offset];
         int win = offset;
@@ -223,7 +223,7 @@ namespace Pbn2Html.PBN
           // order they were played.
           int player = (offset + x) % 4;
           // A short final group ends the trick early.
-          if (((i + player) >= Play.Count))
+          if (i + player >= Play.Count)
             break;
           string card2 = Play[i + player];
           l.Add(card2);
@@ -299,7 +299,7 @@ namespace Pbn2Html.PBN
           {
             // Tag lines without a quote are ignored.
             var ix = l.IndexOf("\"");
-            if ((ix != -1))
+            if (ix != -1)
             {
               // The key runs from after the opening bracket to the first quote.
               var key = l.Substring(1, ix - 1).Trim();
@@ -307,7 +307,7 @@ namespace Pbn2Html.PBN
               // The last two characters, closing quote and bracket, are dropped; for [Board "
               // 12"] the key is Board and the value " 12", which TryParse reads as 12.
               value = value.Substring(0, value.Length - 2);
-              switch (key )
+              switch (key)
               {
                 case "Event":
                   act.Event = value;
@@ -319,10 +319,8 @@ namespace Pbn2Html.PBN
                   act.Date = value;
                   break;
                 case "Board":
-                  var board = 0;
                   // An unparseable board number leaves Board at 0.
-                  int.TryParse(value, out board);
-                  act.Board = board;
+                  int.TryParse(value, out act.Board);
                   break;
                 case "West":
                   act.West = value;
@@ -364,27 +362,25 @@ namespace Pbn2Html.PBN
                   // starting with [ or the blank line that closes the record is split on spaces
                   // and its non-blank tokens appended.
                   var auctionEnd = i + 1;
-                  while ((auctionEnd < bnb.Length) && !(bnb[auctionEnd].StartsWith("[")) && !string.IsNullOrWhiteSpace(bnb[auctionEnd]))
+                  while (auctionEnd < bnb.Length && !bnb[auctionEnd].StartsWith("[") && !string.IsNullOrWhiteSpace(bnb[auctionEnd]))
                     auctionEnd++;
-                  ix = i + 1;
-                  for (; (ix < auctionEnd); ix++)
+                  for (ix = i + 1; ix < auctionEnd; ix++)
                   {
-                    act.Auction.AddRange(bnb[ix].Split(' ').ToList().Where(s => !string.IsNullOrWhiteSpace(s)));
+                    act.Auction.AddRange(bnb[ix].Split(' ').Where(s => !string.IsNullOrWhiteSpace(s)));
                   }
                   // Setting i just before the next tag or blank line lets the loop's increment
                   // land on it.
-                  i = (auctionEnd - 1);
+                  i = auctionEnd - 1;
                   break;
                 case "Play":
                   var playEnd = i + 1;
-                  while ((playEnd < bnb.Length) && !(bnb[playEnd].StartsWith("[")) && !string.IsNullOrWhiteSpace(bnb[playEnd]))
+                  while (playEnd < bnb.Length && !bnb[playEnd].StartsWith("[") && !string.IsNullOrWhiteSpace(bnb[playEnd]))
                     playEnd++;
-                  ix = i + 1;
-                  for (; (ix < playEnd); ix++)
+                  for (ix = i + 1; ix < playEnd; ix++)
                   {
-                    act.Play.AddRange(bnb[ix].Split(' ').ToList().Where(s => !string.IsNullOrWhiteSpace(s)));
+                    act.Play.AddRange(bnb[ix].Split(' ').Where(s => !string.IsNullOrWhiteSpace(s)));
                   }
-                  i = (playEnd - 1);
+                  i = playEnd - 1;
                   break;
                 case "BidSystemNS":
                   act.BidSystemNS = value;
@@ -434,10 +430,9 @@ namespace Pbn2Html.PBN
       // Only these fifteen tags are written; Auction, Play and the bidding systems are not, and
       // Board appears as a plain number.
       return string.Format(
-        "[Event \"{0}\"]\r\n[Site \"{1}\"]\r\n[Date \"{2}\"]\r\n[Board \"{3}\"]\r\n[West \"{" +
-        "4}\"]\r\n[North \"{5}\"]\r\n[East \"{6}\"]\r\n[South \"{7}\"]\r\n[Dealer \"{8}\"]\r\n[Vul" +
-        "nerable \"{9}\"]\r\n[Deal \"{10}\"]\r\n[Scoring \"{11}\"]\r\n[Declarer \"{12}\"]\r\n[Contra" +
-        "ct \"{13}\"]\r\n[Result \"{14}\"]\r\n",
+        "[Event \"{0}\"]\r\n[Site \"{1}\"]\r\n[Date \"{2}\"]\r\n[Board \"{3}\"]\r\n[West \"{4}\"]\r\n" +
+        "[North \"{5}\"]\r\n[East \"{6}\"]\r\n[South \"{7}\"]\r\n[Dealer \"{8}\"]\r\n[Vulnerable \"{9}\"]\r\n" +
+        "[Deal \"{10}\"]\r\n[Scoring \"{11}\"]\r\n[Declarer \"{12}\"]\r\n[Contract \"{13}\"]\r\n[Result \"{14}\"]\r\n",
         Event, Site, Date, Board, West, North, East, South, Dealer, Vulnerable, Deal, Scoring, Declarer, Contract, Result);
     }
     public static bool CreatePBN(List<Deal> deals, string url)
@@ -454,7 +449,7 @@ namespace Pbn2Html.PBN
         Board = deal.DealNr,
         Dealer = deal.Dealer.ToString().Substring(0, 1),
         Vulnerable = deal.Vulnerable,
-        Deal = "N:" + string.Join(" ", Enumerable.Select(deal.Hands, x => x.Value.ToString()))
+        Deal = "N:" + string.Join(" ", deal.Hands.Select(x => x.Value.ToString()))
       };
     }
   }
