@@ -21,7 +21,7 @@ namespace Pbn2Html.PBN
         public bool DealReadyToComplete { get { return Hands.Count(h => h.Value.IsFull) == 3; } }
         public bool DealIsFull { get { return Hands.Count(h => h.Value.IsFull) == 4; } }
 
-        int PNBline;
+        int PBNline;
 
         public Deal(int dealnr) 
         { 
@@ -29,12 +29,12 @@ namespace Pbn2Html.PBN
             Hands = new Dictionary<ePlayer, Hand>();
             for (ePlayer player = ePlayer.North; player <= ePlayer.West; player++)
                 Hands.Add(player, new Hand());
-            PNBline = -1;
+            PBNline = -1;
         }
 
         public Deal(PBNrecord rec) : this(rec.Board)
         {
-            this.PNBline = rec.LineNr;
+            this.PBNline = rec.LineNr;
             string[] optDeal = rec.Deal.Substring(2).Split(' ');   // drop North: at front
             int first = 4 - "NESW".IndexOf(rec.Deal[0]);            // North = 4, East = 3, South = 2, West = 1
 

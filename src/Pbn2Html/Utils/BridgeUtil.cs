@@ -26,9 +26,6 @@ namespace Pbn2Html.Utils
             {
                 case 'S': return ePlayer.South;
                 case 'N': return ePlayer.North;
-            }
-            switch (p)
-            {
                 case 'W': return ePlayer.West;
                 case 'E': return ePlayer.East;
             }
