@@ -9,8 +9,6 @@ public static class Settings
     /// <returns> If help was required returns help text. Otherwise returns an empty enumerable. </returns>
     public static IEnumerable<string> LoadParams(string[] args)
     {
-        List<string> empty = new List<string>();
-
         if (args.Length == 0)
             return [PrintHelp];
 
@@ -19,7 +17,7 @@ public static class Settings
             return ["File '" + SourceUrl + "' not found!"];
 
         ProcessEvent = true;
-        return empty;    
+        return [];
     }
 
     /// <summary> Name of source file without directory path. </summary>
@@ -43,7 +41,7 @@ public static class Settings
         {
             var ver = Assembly.GetExecutingAssembly().GetName().Version;
             return
-                $@"Converts a PBN file from into a html page {$"(version {ver.Major}.{ver.Minor:00})"}
+                $@"Converts a PBN file from into a html page (version {ver.Major}.{ver.Minor:00})
 
 Pbn2Html [PBN file url]
 
